@@ -1,5 +1,5 @@
 // Stand-in for the engine's in-app purchasing package (UnityEngine.Purchasing): an unpaid store.
-// A purchase fails unless a test's own call to MarkOwned has made the product owned; then a
+// A purchase fails unless a test's own call to SetOwned has made the product owned; then a
 // purchase or a restore runs ProcessPurchase for it.
 using System;
 using System.Collections.Generic;
@@ -85,8 +85,12 @@ namespace UnityEngine.Purchasing
     {
         static readonly HashSet<string> Owned = new HashSet<string>();
 
-        /// <summary>For tests only: the account now owns this product.</summary>
-        public static void MarkOwned(string productId) => Owned.Add(productId);
+        /// <summary>For tests only: whether the account owns this product.</summary>
+        public static void SetOwned(string productId, bool owned)
+        {
+            if (owned) Owned.Add(productId);
+            else Owned.Remove(productId);
+        }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {

@@ -111,9 +111,13 @@ namespace UnityEngine
             }
         }
 
-        public static void Run(float seconds)
+        public static void Run(float seconds, Action afterEachFrame = null)
         {
-            for (float end = Time.time + seconds - 1e-4f; Time.time < end;) Frame();
+            for (float end = Time.time + seconds - 1e-4f; Time.time < end;)
+            {
+                Frame();
+                afterEachFrame?.Invoke();
+            }
         }
 
         /// <summary>The player touches the screen: Input.GetMouseButtonDown(0) is true for one frame.</summary>

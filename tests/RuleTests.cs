@@ -1,0 +1,24 @@
+using UnityEngine;
+using Xunit;
+using static Play;
+
+/// <summary>The rules the jobs rest on.</summary>
+public class RuleTests
+{
+    [Fact]
+    public void LevelEndsAtItsTargetCountAndBeyondTheLevelsAtThePoolCount()
+    {
+        Start();
+        var levels = Game._levelManager;
+        Assert.False(levels.OnKillTarget());
+        Assert.True(levels.OnKillTarget());
+        Assert.Equal(1, levels.KilledTargets);
+        levels.CurrentLevel = levels.Levels.Length;
+        levels.ResetCurrentLevel();
+        Assert.Equal(Game._targetPool.MaxTargetAfterLevels, levels.GetCurrentTotalTargets());
+        Assert.False(levels.OnKillTarget());
+        Assert.False(levels.OnKillTarget());
+        Assert.True(levels.OnKillTarget());
+        Assert.Equal(0, levels.KilledTargets);
+    }
+}
