@@ -72,6 +72,7 @@ public class GameManager : MonoBehaviour {
 
   public bool isAdDisabled;
   public GameObject SpikePrefab;
+  public string AppodealAppKey;
 
   RewardedVideoCallBack rewardedVideoCallBack;
 
@@ -217,6 +218,8 @@ public class GameManager : MonoBehaviour {
   }
 
   public void InitAppodeal() {
+    Appodeal.setRewardedVideoCallbacks(rewardedVideoCallBack);
+    Appodeal.initialize(AppodealAppKey, Appodeal.INTERSTITIAL | Appodeal.REWARDED_VIDEO);
   }
 
   public void ShowAdAppodeal() {
@@ -326,7 +329,7 @@ public class GameManager : MonoBehaviour {
     _knifeInGame = null;
     IsGameInProgress = false;
     UiManager.UpdateCurrentUi();
-    UiManager.DisplayUi(UIManager.UI.LoseScreen);
+    UiManager.DisplayUi(UIManager.UI.PreDeathScreen);
     iOSHapticFeedback.Instance.Trigger(iOSHapticFeedback.iOSFeedbackType.Failure);
   }
 

@@ -133,6 +133,44 @@ public class JobTests
     }
 
     [Fact]
+    public void DeathCountsDownToTheLoseWindowAndRestartResetsTheRun()
+    {
+        Start();
+        PressPlay();
+        ThrowAtBody();
+        ThrowAt("DeathZone");
+        var preDeath = (PredeathScreen)Game.UiManager.GetUi(UIManager.UI.PreDeathScreen);
+        Assert.Equal(UIManager.UI.PreDeathScreen, Game.UiManager.CurrentOpenedUI);
+        Assert.Contains("Haptic: Failure", Log.ToString());
+        EngineHost.Run(1.4f);
+        Assert.False(preDeath.SkipButton.activeSelf);
+        EngineHost.Run(0.4f);
+        Assert.True(preDeath.SkipButton.activeSelf);
+        EngineHost.Run(3);
+        var lose = (LoseScreen)Game.UiManager.GetUi(UIManager.UI.LoseScreen);
+        Assert.Equal(UIManager.UI.LoseScreen, Game.UiManager.CurrentOpenedUI);
+        Assert.Equal(("Last score: 1", "Best score: 1"), (lose.progressText.text, lose.bestScoreText.text));
+        Press("Restart");
+        Assert.Equal((0, 0, UIManager.UI.InGame), (Game.Score, Game._levelManager.KilledTargets, Game.UiManager.CurrentOpenedUI));
+    }
+
+    [Fact]
+    public void VideoContinuesTheRunWithANewKnife()
+    {
+        Start();
+        PressPlay();
+        ThrowAtBody();
+        ThrowAt("TargetKnife");
+        Assert.Equal(UIManager.UI.PreDeathScreen, Game.UiManager.CurrentOpenedUI);
+        Press("Video");
+        EngineHost.Frame();
+        Assert.Contains("Ad shown: rewarded video", Log.ToString());
+        Assert.Equal((UIManager.UI.InGame, 1, true), (Game.UiManager.CurrentOpenedUI, Game.Score, Game.IsGameInProgress));
+        ThrowAtBody();
+        Assert.Equal(UIManager.UI.WinScreen, Game.UiManager.CurrentOpenedUI);
+    }
+
+    [Fact]
     public void RemoveAdsIsUnpaidUntilOwned()
     {
         Start();

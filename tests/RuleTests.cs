@@ -21,4 +21,22 @@ public class RuleTests
         Assert.True(levels.OnKillTarget());
         Assert.Equal(0, levels.KilledTargets);
     }
+
+    [Fact]
+    public void EveryThirdRestartInARowShowsAnInterstitial()
+    {
+        Start();
+        PressPlay();
+        for (int restart = 1; restart <= 4; restart++)
+        {
+            ThrowAt("DeathZone");
+            EngineHost.Run(2);
+            Press("Skip");
+            Press("Restart");
+            EngineHost.Frame();
+            Assert.Equal(restart == 3 ? 1 : 0, System.Text.RegularExpressions.Regex.Count(Log.ToString(), "Ad shown: interstitial"));
+            Assert.Equal(restart % 3, Game.UiManager.DeathInARow);
+            Log.GetStringBuilder().Clear();
+        }
+    }
 }
