@@ -91,7 +91,7 @@ public static class Scenes
         win.Score = Make<TextMeshProUGUI>("Score", win.transform, 540, 1300);
         win.Coin = Make<TextMeshProUGUI>("Coins", win.transform, 540, 1150);
         win.animator = win.gameObject.AddComponent<Animator>();
-        Button(win, "Next", 800, ui.OnNextLevelButtonPressed);
+        Button(win, "Next", 800, win.OnNextPressed);
         Button(win, "Home", 600, () => ui.DisplayUi(1), win.OnHomePressed);
 
         var lose = Window<LoseScreen>("LoseScreen", safeArea.transform);
@@ -214,7 +214,8 @@ public static class Scenes
 
     /// <summary>
     /// A body zone of radius 0.6 with small rim zones beyond it (perfect point, red zone, a stuck knife);
-    /// a double target wears a second layer over all of them, with its own perfect point.
+    /// a double target wears a second layer over all of them, with its own perfect point. Outer zones
+    /// come first, so a tip that reaches two zones in one step meets the outer one.
     /// </summary>
     static Target MakeTarget(string name, Transform prefabs, Coin coin, bool isDouble)
     {
@@ -223,10 +224,15 @@ public static class Scenes
         (target.textureType, target.TargetMaxRotation, target.TargetMinRotationSpeed, target.TargetMaxRotationSpeed) = (Target.TextureType.Random, 360, 0.4f, 0.7f);
         (target.CoinGameObject, target.CoinSpawnChance, target.PartsSize) = (coin, 50, 1.4f);
         target.SpawnPoint = new[] { new Vector3(0.7f, 0), new Vector3(0.8f, 0), new Vector3(0.9f, 0) };
-        target.CoinSpawnPoint = Ring(isDouble ? 1.6f : 1.3f, 30, 180, 300);
+        target.CoinSpawnPoint = Ring(isDouble ? 1.7f : 1.3f, 30, 180, 300);
         target.baseObject = Make("Base", root.transform).transform;
         foreach (var half in new[] { "Left", "Right" }) Make(half, target.baseObject).AddComponent<MeshRenderer>();
-        Zone<BoxCollider2D>("MainZone", root.transform, "MainZone", 0, 0, 1.2f);
+        if (isDouble)
+        {
+            Make("SecondPartTexture", root.transform).AddComponent<MeshRenderer>();
+            Zone<BoxCollider2D>("SecondDoublePoint", root.transform, "SecondDoublePoint", 1.28f, 60, 0.3f);
+            Zone<BoxCollider2D>("SecondMainZone", root.transform, "MainZone", 0, 0, 2.2f);
+        }
         Zone<BoxCollider2D>("DoublePoint", root.transform, "DoublePoint", 0.85f, 0, 0.3f);
         Zone<BoxCollider2D>("DeathZone", root.transform, "DeathTag", 0.85f, 120, 0.3f);
         target.knifesPool = Make("Knifes", root.transform).transform;
@@ -234,15 +240,10 @@ public static class Scenes
         stuck.AddComponent<SpriteRenderer>();
         stuck.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         (stuck.AddComponent<TargetKnife>().minTorque, stuck.GetComponent<TargetKnife>().maxTorque) = (1, 3);
+        Zone<BoxCollider2D>("MainZone", root.transform, "MainZone", 0, 0, 1.2f);
         target.explodesAnimator = Make("Explosion", root.transform).AddComponent<Animator>();
         (target.explodesAnimator.enabled, target.explodesAnimator.endEvent) = (false, "OnAnimationEnd");
         target.explodesAnimator.gameObject.AddComponent<AnimationExplosion>().enabled = false;
-        if (isDouble)
-        {
-            Make("SecondPartTexture", root.transform).AddComponent<MeshRenderer>();
-            Zone<BoxCollider2D>("SecondMainZone", root.transform, "MainZone", 0, 0, 2.2f);
-            Zone<BoxCollider2D>("SecondDoublePoint", root.transform, "SecondDoublePoint", 1.28f, 60, 0.3f);
-        }
         return target;
     }
 }

@@ -31,4 +31,9 @@ public class WinScreen : UIWindowBase
     {
         GameManager.instance.SetUpTarget();
     }
+
+    public void OnNextPressed()
+    {
+        Instantiate(GameManager.instance.SpikePrefab, GameManager.instance.cameraManager.MainCamera.transform);
+    }
 }

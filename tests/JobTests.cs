@@ -133,6 +133,21 @@ public class JobTests
     }
 
     [Fact]
+    public void NextGrowsTheSpikeThenStartsTheNextLevel()
+    {
+        Start();
+        PressPlay();
+        ThrowAtBody();
+        ThrowAtBody();
+        Press("Next");
+        var spike = EngineHost.FindAll<SizeUpSpike>().Single(s => s.transform.parent == Game.cameraManager.MainCamera.transform);
+        Assert.Equal(UIManager.UI.WinScreen, Game.UiManager.CurrentOpenedUI);
+        EngineHost.Run(1);
+        Assert.True(spike == null);
+        Assert.Equal((UIManager.UI.InGame, 1, 1), (Game.UiManager.CurrentOpenedUI, Game._levelManager.CurrentLevel, PlayerPrefs.GetInt("SavedLevel")));
+    }
+
+    [Fact]
     public void DeathCountsDownToTheLoseWindowAndRestartResetsTheRun()
     {
         Start();
