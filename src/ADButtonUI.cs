@@ -12,7 +12,5 @@ public class ADButtonUi : MonoBehaviour {
     if (GameManager.instance.isAdDisabled) {
       _buttonB.gameObject.SetActive(false);
     }
-    // The button is hidden whether or not ads are disabled.
-    _buttonB.gameObject.SetActive(false);
   }
 }

@@ -14,9 +14,6 @@ public class DestroyedParts : MonoBehaviour
         {
             polygonCollider = GetComponent<MeshCollider>();
         }
-
-        // Squeezing starts at once, so SetBaseScale must run before the first FixedUpdate.
-        Squeeze();
     }
 
     public void SetBaseScale() 

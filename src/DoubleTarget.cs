@@ -25,7 +25,7 @@ public class DoubleTarget : Target {
       DestroySecondLayer();
       return false;
     } else {
-      return true;
+      return base.OnHit();
     }
   }
 

@@ -78,6 +78,7 @@ public class JobTests
         var side = Game.ThrowSide;
         ThrowAtBody();
         Assert.True(target == null);
+        Assert.Equal(3, Game._destroyedPartsManager.TargetPartsList.Count);
         Assert.Equal(Game._destroyedPartsManager.PartsParent, stuck.parent);
         Assert.Equal(RigidbodyType2D.Dynamic, stuck.GetComponent<Rigidbody2D>().bodyType);
         Assert.Contains("Explodes", explosion.triggers);
@@ -88,11 +89,13 @@ public class JobTests
     }
 
     [Fact]
-    public void DoubleTargetLosesItsSecondLayerThenBreaks()
+    public void DoubleTargetLosesItsSecondLayerThenBreaksReleasingCoinKnivesAndExplosion()
     {
-        Start(level: 1);
+        int seed = 0;
+        do Start(level: 1, seed: ++seed); while (Current.CoinInGame == null);
         PressPlay();
         var target = Current;
+        var (coin, stuck, explosion) = (target.CoinInGame, target.knifesPool.GetChild(0), target.explodesAnimator);
         var firstKnife = Thrown;
         ThrowAtBody();
         Assert.Null(target.transform.Find("SecondMainZone"));
@@ -101,12 +104,16 @@ public class JobTests
         ThrowAtBody();
         Assert.True(target == null);
         Assert.Equal(1, Game._levelManager.KilledTargets);
+        Assert.Equal(RigidbodyType2D.Dynamic, coin.GetComponent<Rigidbody2D>().bodyType);
+        Assert.Equal(Game._destroyedPartsManager.PartsParent, stuck.parent);
+        Assert.Contains("Explodes", explosion.triggers);
     }
 
     [Fact]
     public void KnifeThroughTheCoinSavesACoin()
     {
-        for (int seed = 1; Current?.CoinInGame == null; seed++) Start(seed: seed);
+        int seed = 0;
+        do Start(seed: ++seed); while (Current.CoinInGame == null);
         PressPlay();
         ThrowAt("Coin");
         Assert.Contains("Coin!", Labels());
@@ -186,19 +193,20 @@ public class JobTests
     }
 
     [Fact]
-    public void RemoveAdsIsUnpaidUntilOwned()
+    public void RemoveAdsIsUnpaidUntilOwnedThenHidesItsButton()
     {
         Start();
-        var iap = Game.GetComponent<IAPManager>();
-        iap.BuyRemoveAD();
+        var button = Game.UiManager.GetUi(UIManager.UI.MainMenu).GetComponentInChildren<ADButtonUi>().gameObject;
+        Press("RemoveAds");
         Assert.False(Game.isAdDisabled);
+        Assert.True(button.activeSelf);
         Assert.Contains("failed: unpaid", Log.ToString());
         UnityEngine.Purchasing.UnityPurchasing.SetOwned(IAPManager.disableAD, true);
-        Game.UiManager.DisplayUi(UIManager.UI.InGame);
-        iap.BuyRemoveAD();
+        Press("RemoveAds");
         Assert.True(Game.isAdDisabled);
         Assert.Equal(1, PlayerPrefs.GetInt("isAdDisabled"));
         Assert.Equal(UIManager.UI.MainMenu, Game.UiManager.CurrentOpenedUI);
+        Assert.False(button.activeSelf);
     }
 
     [Fact]
@@ -267,11 +275,19 @@ public class JobTests
     }
 
     [Fact]
-    public void CatcherClearsFallenPartsAndDeathClearsAll()
+    public void OldestPartsBeyondMaxSqueezeTheCatcherClearsFallenOnesAndDeathClearsAll()
     {
         Start();
         var parts = Game._destroyedPartsManager;
         parts.SpawnTargetParts(Current.transform, Current.GetTexture(), 1);
+        var oldest = parts.TargetPartsList[0];
+        parts.SpawnTargetParts(Current.transform, Current.GetTexture(), 1);
+        EngineHost.Run(0.3f);
+        Assert.Equal(parts.MaxParts, parts.TargetPartsList.Count);
+        parts.SpawnTargetParts(Current.transform, Current.GetTexture(), 1);
+        EngineHost.Run(0.55f);
+        Assert.True(oldest == null);
+        Assert.Equal(parts.MaxParts, parts.TargetPartsList.Count);
         EngineHost.Run(3);
         Assert.Empty(parts.TargetPartsList);
         parts.SpawnTargetParts(Current.transform, Current.GetTexture(), 1);
