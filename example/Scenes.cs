@@ -58,12 +58,12 @@ public static class Scenes
     static void BuildGame()
     {
         var camera = Make("Main Camera");
-        camera.AddComponent<Camera>();
+        camera.AddComponent<Camera>().orthographicSize = 7;
         var cameraManager = camera.AddComponent<CameraManager>();
         cameraManager.CameraTranslateDelay = 0.2f;
         cameraManager.CameraUpMovementSlowDown = 1;
         cameraManager.targetAspect = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
-        var catcher = Make("Catcher", camera.transform, 0, -8);
+        var catcher = Make("Catcher", camera.transform, 0, -9);
         catcher.transform.localPosition += new Vector3(0, 0, 10);
         var catcherBox = catcher.AddComponent<BoxCollider>();
         catcherBox.isTrigger = true;
@@ -134,7 +134,7 @@ public static class Scenes
         gameManager.cameraManager = cameraManager;
         gameManager.KnifePrefab = MakeKnife(prefabs);
         gameManager.KnifeAnimBetweenTargetsSpeed = 0.05f;
-        gameManager.KnifeThrowSpeed = 0.15f;
+        gameManager.KnifeThrowSpeed = 0.1f;
         gameManager.KnifeXPosRandomTranslate = 0.3f;
         gameManager.targetTextures = Enumerable.Range(0, 4).Select(i => new Texture2D(256, 256) { name = "Target " + i }).ToArray();
         gameManager.BackgroundManager = background;
@@ -150,7 +150,7 @@ public static class Scenes
         coin.tag = "Coin";
         coin.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         var coinBox = coin.gameObject.AddComponent<BoxCollider2D>();
-        (coinBox.size, coinBox.isTrigger) = (new Vector2(0.4f, 0.4f), true);
+        (coinBox.size, coinBox.isTrigger) = (new Vector2(0.2f, 0.2f), true);
 
         var target = MakeTarget("Target", prefabs, coin, false);
         var doubleTarget = MakeTarget("DoubleTarget", prefabs, coin, true);
@@ -195,7 +195,7 @@ public static class Scenes
         return pool;
     }
 
-    /// <summary>The tip is the knife's own trigger; its second part sits half a unit behind it.</summary>
+    /// <summary>The tip is the knife's own trigger, 0.4 ahead of it; its second part sits 0.3 behind the tip.</summary>
     static Knife MakeKnife(Transform prefabs)
     {
         var knife = Make("Knife", prefabs).AddComponent<Knife>();
@@ -205,17 +205,18 @@ public static class Scenes
         var body = knife.gameObject.AddComponent<Rigidbody2D>();
         (body.constraints, body.gravityScale) = (RigidbodyConstraints2D.FreezeAll, 0);
         var tip = knife.gameObject.AddComponent<BoxCollider2D>();
-        (tip.offset, tip.size, tip.isTrigger) = (new Vector2(-0.14f, 0), new Vector2(0.02f, 0.02f), true);
-        Make("SecondPart", knife.transform, -0.015f).AddComponent<KnifeSecondPart>().gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.02f, 0.02f);
+        (tip.offset, tip.size, tip.isTrigger) = (new Vector2(-0.1f, 0), new Vector2(0.02f, 0.02f), true);
+        Make("SecondPart", knife.transform, -0.025f).AddComponent<KnifeSecondPart>().gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.02f, 0.02f);
         knife.PerfectEffects = Enumerable.Range(1, 3).Select(i => Make("Perfect Effect " + i, knife.transform)).ToArray();
         Array.ForEach(knife.PerfectEffects, e => e.SetActive(false));
         return knife;
     }
 
     /// <summary>
-    /// A body zone of radius 0.6 with small rim zones beyond it (perfect point, red zone, a stuck knife);
+    /// A body zone of radius 0.35 with small rim zones beyond it (perfect point, red zone, a stuck knife);
     /// a double target wears a second layer over all of them, with its own perfect point. Outer zones
-    /// come first, so a tip that reaches two zones in one step meets the outer one.
+    /// come first, so a tip that reaches two zones in one step meets the outer one. A knife moves about
+    /// one unit sideways when it changes sides, so targets stand far enough out for both of its places.
     /// </summary>
     static Target MakeTarget(string name, Transform prefabs, Coin coin, bool isDouble)
     {
@@ -223,24 +224,24 @@ public static class Scenes
         var target = isDouble ? root.AddComponent<DoubleTarget>() : root.AddComponent<Target>();
         (target.textureType, target.TargetMaxRotation, target.TargetMinRotationSpeed, target.TargetMaxRotationSpeed) = (Target.TextureType.Random, 360, 0.4f, 0.7f);
         (target.CoinGameObject, target.CoinSpawnChance, target.PartsSize) = (coin, 50, 1.4f);
-        target.SpawnPoint = new[] { new Vector3(0.7f, 0), new Vector3(0.8f, 0), new Vector3(0.9f, 0) };
-        target.CoinSpawnPoint = Ring(isDouble ? 1.7f : 1.3f, 30, 180, 300);
+        target.SpawnPoint = new[] { new Vector3(2.4f, 0), new Vector3(2.5f, 0), new Vector3(2.6f, 0) };
+        target.CoinSpawnPoint = Ring(isDouble ? 1 : 0.75f, 30, 180, 300);
         target.baseObject = Make("Base", root.transform).transform;
         foreach (var half in new[] { "Left", "Right" }) Make(half, target.baseObject).AddComponent<MeshRenderer>();
         if (isDouble)
         {
             Make("SecondPartTexture", root.transform).AddComponent<MeshRenderer>();
-            Zone<BoxCollider2D>("SecondDoublePoint", root.transform, "SecondDoublePoint", 1.28f, 60, 0.3f);
-            Zone<BoxCollider2D>("SecondMainZone", root.transform, "MainZone", 0, 0, 2.2f);
+            Zone<BoxCollider2D>("SecondDoublePoint", root.transform, "SecondDoublePoint", 0.72f, 60, 0.16f);
+            Zone<BoxCollider2D>("SecondMainZone", root.transform, "MainZone", 0, 0, 1.24f);
         }
-        Zone<BoxCollider2D>("DoublePoint", root.transform, "DoublePoint", 0.85f, 0, 0.3f);
-        Zone<BoxCollider2D>("DeathZone", root.transform, "DeathTag", 0.85f, 120, 0.3f);
+        Zone<BoxCollider2D>("DoublePoint", root.transform, "DoublePoint", 0.5f, 0, 0.16f);
+        Zone<BoxCollider2D>("DeathZone", root.transform, "DeathTag", 0.5f, 120, 0.16f);
         target.knifesPool = Make("Knifes", root.transform).transform;
-        var stuck = Zone<BoxCollider2D>("TargetKnife", target.knifesPool, "DeathTag", 0.85f, 240, 0.3f).gameObject;
+        var stuck = Zone<BoxCollider2D>("TargetKnife", target.knifesPool, "DeathTag", 0.5f, 240, 0.16f).gameObject;
         stuck.AddComponent<SpriteRenderer>();
         stuck.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         (stuck.AddComponent<TargetKnife>().minTorque, stuck.GetComponent<TargetKnife>().maxTorque) = (1, 3);
-        Zone<BoxCollider2D>("MainZone", root.transform, "MainZone", 0, 0, 1.2f);
+        Zone<BoxCollider2D>("MainZone", root.transform, "MainZone", 0, 0, 0.7f);
         target.explodesAnimator = Make("Explosion", root.transform).AddComponent<Animator>();
         (target.explodesAnimator.enabled, target.explodesAnimator.endEvent) = (false, "OnAnimationEnd");
         target.explodesAnimator.gameObject.AddComponent<AnimationExplosion>().enabled = false;

@@ -28,11 +28,7 @@ namespace AppodealAds.Unity.Api
         static int _loaded;
         static IRewardedVideoAdListener _rewardedVideoListener;
 
-        public static void initialize(string appKey, int adTypes)
-        {
-            _loaded = adTypes;
-            _rewardedVideoListener?.onRewardedVideoLoaded(false);
-        }
+        public static void initialize(string appKey, int adTypes) => _loaded = adTypes;
 
         public static bool isLoaded(int adTypes) => adTypes != 0 && (_loaded & adTypes) == adTypes;
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener) => _rewardedVideoListener = listener;

@@ -164,7 +164,7 @@ public class JobTests
         var preDeath = (PredeathScreen)Game.UiManager.GetUi(UIManager.UI.PreDeathScreen);
         Assert.Equal(UIManager.UI.PreDeathScreen, Game.UiManager.CurrentOpenedUI);
         Assert.Contains("Haptic: Failure", Log.ToString());
-        EngineHost.Run(1.4f);
+        EngineHost.Run(1.6f);
         Assert.False(preDeath.SkipButton.activeSelf);
         EngineHost.Run(0.4f);
         Assert.True(preDeath.SkipButton.activeSelf);
@@ -210,16 +210,19 @@ public class JobTests
     }
 
     [Fact]
-    public void RestoreProcessesOwnedProductsAndKeepsTheBackground()
+    public void RestoreShowsTheMenuWithItsBackgroundAndProcessesOwnedProducts()
     {
         Start();
-        UnityEngine.Purchasing.UnityPurchasing.SetOwned(IAPManager.disableAD, true);
         var menu = (MainMenuUI)Game.UiManager.GetUi(UIManager.UI.MainMenu);
         var background = menu.backGround.sprite;
         Press("Restore");
-        Assert.True(Game.isAdDisabled);
+        Assert.False(Game.isAdDisabled);
         Assert.Equal(UIManager.UI.MainMenu, Game.UiManager.CurrentOpenedUI);
         Assert.Same(background, menu.backGround.sprite);
+        UnityEngine.Purchasing.UnityPurchasing.SetOwned(IAPManager.disableAD, true);
+        Press("Restore");
+        Assert.True(Game.isAdDisabled);
+        Assert.Equal(UIManager.UI.MainMenu, Game.UiManager.CurrentOpenedUI);
     }
 
     [Fact]
@@ -230,10 +233,8 @@ public class JobTests
         ThrowAtBody();
         Game.AddCoin(4);
         Game._levelManager.SetUpNextLevel();
-        Game.GetComponent<IAPManager>().ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs
-        {
-            purchasedProduct = new UnityEngine.Purchasing.Product { definition = new UnityEngine.Purchasing.ProductDefinition { id = IAPManager.disableAD } },
-        });
+        UnityEngine.Purchasing.UnityPurchasing.SetOwned(IAPManager.disableAD, true);
+        Game.GetComponent<IAPManager>().BuyRemoveAD();
         PlayerPrefs.path = PlayerPrefs.path;
         Load(1);
         Assert.Equal((1, 4, 1, true), (Game.BestScore, Game.GetCoins(), Game._levelManager.CurrentLevel, Game.isAdDisabled));

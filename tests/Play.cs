@@ -43,10 +43,13 @@ static class Play
     /// <summary>The knife in play: a released knife falls among the broken parts.</summary>
     public static Knife Thrown => EngineHost.FindAll<Knife>().First(k => k.transform.parent == null);
 
-    /// <summary>The angle, in degrees, between a part of the target and the knife's line of flight.</summary>
+    /// <summary>The degrees the target turns while a knife thrown now flies to its rim.</summary>
+    static float _turn;
+
+    /// <summary>The angle, in degrees, between a part of the target, where it will be when a knife thrown now lands, and the knife's line.</summary>
     public static float Angle(Transform item)
     {
-        var offset = item.position - Current.transform.position;
+        var offset = Quaternion.Euler(new Vector3(0, 0, _turn)) * (item.position - Current.transform.position);
         float facing = Game.ThrowSide == GameManager.Side.Left ? -1 : 1;
         return Math.Abs(MathF.Atan2(offset.y, offset.x * facing) * Mathf.Rad2Deg);
     }
@@ -54,7 +57,7 @@ static class Play
     public static Transform Part(string name) =>
         name == "Coin" ? Current.CoinInGame?.transform : Current.transform.Find(name) ?? Current.knifesPool.Find(name);
 
-    /// <summary>Taps when the named part faces the knife, then lets the knife land.</summary>
+    /// <summary>Taps when the named part will face the knife as it lands, then lets it land.</summary>
     public static void ThrowAt(string name) => ThrowWhen(() => Angle(Part(name)) < 3);
 
     /// <summary>Taps when no rim part is near the knife's line, so it lands in the body.</summary>
@@ -63,9 +66,20 @@ static class Play
 
     static void ThrowWhen(Func<bool> aimed)
     {
-        for (int i = 0; i < 2000 && (Thrown._updateSide || Game.cameraManager._needToTranslateCamera || !aimed()); i++) EngineHost.Frame();
+        for (int i = 0; i < 3000; i++)
+        {
+            var rim = Part("DoublePoint").position - Current.transform.position;
+            EngineHost.Frame();
+            var now = Part("DoublePoint").position - Current.transform.position;
+            float turn = (MathF.Atan2(now.y, now.x) - MathF.Atan2(rim.y, rim.x)) * Mathf.Rad2Deg;
+            float frames = (Math.Abs(Thrown.transform.position.x - Current.transform.position.x) - 0.9f) / Game.KnifeThrowSpeed;
+            _turn = ((turn + 540) % 360 - 180) * frames;
+            if (!Thrown._updateSide && !Game.cameraManager._needToTranslateCamera && aimed()) break;
+        }
+        var knife = Thrown;
         EngineHost.Tap();
-        EngineHost.Run(0.5f);
+        for (int i = 0; i < 100 && knife._isFlying; i++) EngineHost.Frame();
+        EngineHost.Run(0.1f);
     }
 
     public static string Labels() => string.Join(",", EngineHost.FindAll<FloatingLabel>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.Text.text));

@@ -88,7 +88,7 @@ namespace UnityEngine
             foreach (var r in Routines.ToList())
             {
                 if (r.owner.destroyed || !r.owner.gameObject.activeInHierarchy) Routines.Remove(r);
-                else if (r.frame < frameCount && Time.time >= r.resumeAt) Resume(r);
+                else if (r.owner.enabled && r.frame < frameCount && Time.time >= r.resumeAt) Resume(r);
             }
             foreach (var t in Timers.Where(t => t.at <= Time.time).ToList())
             {

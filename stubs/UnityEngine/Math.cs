@@ -68,9 +68,6 @@ namespace UnityEngine
             var r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(r.x, r.y, r.z);
         }
-
-        /// <summary>The angle about z, in degrees from 0 to 360.</summary>
-        public float zAngle => (MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg + 360) % 360;
     }
 
     public struct Color
