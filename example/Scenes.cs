@@ -175,18 +175,16 @@ public static class Scenes
         partsManager.DestroyedTarget = new[] { destroyedTarget };
         partsManager.MaxParts = 6;
 
-        foreach (var (field, theme) in new[] { (0, "Sky"), (1, "Night") })
-        {
-            var layers = Enumerable.Range(0, 3).Select(i =>
-            {
-                var layer = Make(theme + " " + i, prefabs).AddComponent<SpriteRenderer>();
-                layer.size = new Vector3(6, 12);
-                return layer;
-            }).ToArray();
-            if (field == 0) background.BackGroundPrefab = layers;
-            else background.BackGroundPrefab2 = layers;
-        }
+        background.BackGroundPrefab = Theme("Sky", prefabs);
+        background.BackGroundPrefab2 = Theme("Night", prefabs);
     }
+
+    static SpriteRenderer[] Theme(string name, Transform prefabs) => Enumerable.Range(0, 3).Select(i =>
+    {
+        var layer = Make(name + " " + i, prefabs).AddComponent<SpriteRenderer>();
+        layer.size = new Vector3(6, 12);
+        return layer;
+    }).ToArray();
 
     static LevelTargetPool Pool(params Target[] targets)
     {
@@ -240,7 +238,8 @@ public static class Scenes
         var stuck = Zone<BoxCollider2D>("TargetKnife", target.knifesPool, "DeathTag", 0.5f, 240, 0.16f).gameObject;
         stuck.AddComponent<SpriteRenderer>();
         stuck.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        (stuck.AddComponent<TargetKnife>().minTorque, stuck.GetComponent<TargetKnife>().maxTorque) = (1, 3);
+        var stuckKnife = stuck.AddComponent<TargetKnife>();
+        (stuckKnife.minTorque, stuckKnife.maxTorque) = (1, 3);
         Zone<BoxCollider2D>("MainZone", root.transform, "MainZone", 0, 0, 0.7f);
         target.explodesAnimator = Make("Explosion", root.transform).AddComponent<Animator>();
         (target.explodesAnimator.enabled, target.explodesAnimator.endEvent) = (false, "OnAnimationEnd");

@@ -252,9 +252,9 @@ public class JobTests
         EngineHost.Run(1);
         Assert.True(floating == null);
 
-        var label = new GameObject("Label").AddComponent<Label>();
-        new GameObject("Text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(label.transform);
-        label.gameObject.SendMessage("Awake");
+        var labelObject = new GameObject("Label");
+        new GameObject("Text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(labelObject.transform);
+        var label = labelObject.AddComponent<Label>();
         (label.TimeToShow, label.AnimationSpeed) = (5, 0.25f);
         label.ShowText("Hello", Color.white);
         EngineHost.Run(0.1f);
