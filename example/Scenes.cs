@@ -45,7 +45,8 @@ public static class Scenes
 
     static T Zone<T>(string name, Transform parent, string tag, float radius, float degrees, float size, bool isTrigger = false) where T : Collider2D
     {
-        var zone = Make(name, parent, radius * MathF.Cos(degrees * Mathf.Deg2Rad), radius * MathF.Sin(degrees * Mathf.Deg2Rad)).AddComponent<T>();
+        var place = Ring(radius, degrees)[0];
+        var zone = Make(name, parent, place.x, place.y).AddComponent<T>();
         zone.tag = tag;
         zone.size = new Vector2(size, size);
         zone.isTrigger = isTrigger;
