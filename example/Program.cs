@@ -71,7 +71,7 @@ public static class Program
     static IEnumerable<string> Visible(Transform t)
     {
         if (!t.gameObject.activeSelf) yield break;
-        foreach (var text in t.gameObject.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI tmp ? new[] { tmp.text } : new string[0]) yield return text;
+        if (t.gameObject.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI text) yield return text.text;
         if (t.gameObject.GetComponent<Image>() is Image image)
             yield return image.sprite != null ? image.name + ": " + image.sprite.name : image.name + " " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
         if (t.gameObject.GetComponent<Button>() != null) yield return "[" + t.name + "]";

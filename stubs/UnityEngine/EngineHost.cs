@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static string clickedLabel;
         /// <summary>What the IMGUI pass of the last frame drew: button labels and label texts.</summary>
         public static readonly List<string> Gui = new List<string>();
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         class Routine
         {
@@ -60,10 +60,10 @@ namespace UnityEngine
         static List<MonoBehaviour> Running() => FindAll<MonoBehaviour>().Where(IsRunning).ToList();
         static bool IsRunning(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
-        static void Broadcast(string message, bool startedOnly = true)
+        static void Broadcast(string message)
         {
             foreach (var b in Running())
-                if (IsRunning(b) && (b.started || !startedOnly)) b.Send(message);
+                if (IsRunning(b) && b.started) b.Send(message);
         }
 
         /// <summary>One frame: Start, fixed steps with physics, Update, coroutines, timers, IMGUI, then destroys.</summary>
