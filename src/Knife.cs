@@ -78,7 +78,7 @@ public class Knife : MonoBehaviour
         DisableAllEffects();
         var rb = gameObject.GetComponent<Rigidbody2D>();
         rb.constraints = RigidbodyConstraints2D.None;
-        var torque = Random.Range(1, 2);
+        var torque = Random.Range(1f, 2f);
         if (Side == GameManager.Side.Right) torque = -torque;
         rb.AddTorque(torque, ForceMode2D.Impulse);
         var xForce = Random.Range(1f, 2f);

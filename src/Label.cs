@@ -51,6 +51,8 @@ public class Label : MonoBehaviour
 
             if (localScale.y >= 1)
             {
+                // Snaps to exactly full height because the last step can overshoot past it.
+                transform.localScale = new Vector3(1,1,1);
                 _currentState = State.KeepOpen;
                 OnChangeState(State.KeepOpen);
             }

@@ -62,7 +62,7 @@ public class Target : MonoBehaviour {
 
   private void OnEnable() {
     // Spawn coin if neccessary
-    if (UnityEngine.Random.Range(0, 100) <= CoinSpawnChance) {
+    if (UnityEngine.Random.Range(0, 100) < CoinSpawnChance) {
       // Spawn coin
       CoinInGame = Instantiate(CoinGameObject);
       CoinInGame.transform.SetParent(transform);

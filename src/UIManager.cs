@@ -136,7 +136,6 @@ public class UIManager : MonoBehaviour
 
     public void OnNextLevelButtonPressed()
     {
-        GameManager.instance.BackgroundManager.SwitchbackGround();
         GameManager.instance._levelManager.SetUpNextLevel();
         DisplayUi(UI.InGame);
         GameManager.instance.SetUpKnifeAndTarget(true);

@@ -146,11 +146,13 @@ public class JobTests
         PressPlay();
         ThrowAtBody();
         ThrowAtBody();
+        var layers = Game.BackgroundManager.transform.childCount;
         Press("Next");
         var spike = EngineHost.FindAll<SizeUpSpike>().Single(s => s.transform.parent == Game.cameraManager.MainCamera.transform);
         Assert.Equal(UIManager.UI.WinScreen, Game.UiManager.CurrentOpenedUI);
         EngineHost.Run(1);
         Assert.True(spike == null);
+        Assert.Equal(layers + Game.BackgroundManager.BackGroundPrefab.Length, Game.BackgroundManager.transform.childCount);
         Assert.Equal((UIManager.UI.InGame, 1, 1), (Game.UiManager.CurrentOpenedUI, Game._levelManager.CurrentLevel, PlayerPrefs.GetInt("SavedLevel")));
     }
 
