@@ -224,8 +224,7 @@ public class GameManager : MonoBehaviour {
 
   public void ShowAdAppodeal() {
     if (!isAdDisabled) {
-      IEnumerator myCoroutine = ShowAppodealAD(3);
-      StartCoroutine(myCoroutine);
+      StartCoroutine(ShowAppodealAD(Appodeal.INTERSTITIAL));
     }
   }
 
@@ -243,8 +242,7 @@ public class GameManager : MonoBehaviour {
   }
 
   public void ShowRewardedAdAppodeal() {
-    IEnumerator myCoroutine = ShowAppodealAD(128);
-    StartCoroutine(myCoroutine);
+    StartCoroutine(ShowAppodealAD(Appodeal.REWARDED_VIDEO));
   }
 
   public void AddScore(int addScore) {
