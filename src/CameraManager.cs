@@ -27,7 +27,7 @@ public class CameraManager : MonoBehaviour {
         CamHeight = MainCamera.orthographicSize * 2;
 
         // Camera aspect set for all platforms
-        float screenAspect = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         float scaleHeight = screenAspect / targetAspect;
         MainCamera.orthographicSize = (MainCamera.orthographicSize / scaleHeight);
     }

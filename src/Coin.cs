@@ -11,7 +11,7 @@ public class Coin : MonoBehaviour
         // Start and end are both screen positions, so the flying coin lines up with the counter's
         // parent.
         Vector3 start = GameManager.instance.cameraManager.MainCamera.WorldToScreenPoint(transform.position);
-        Vector3 end = ((InGameUI)GameManager.instance.UiManager.GetUi(UIManager.UI.InGame)).coins.transform.parent.transform
+        Vector3 end = ((InGameUI)GameManager.instance.UiManager.GetUi(UIManager.UI.InGame)).coins.transform.parent
             .position;
         coinUi.ResetAnimation(start,end);
         // The flying CoinUI is a separate instance and keeps animating after this coin is

@@ -20,8 +20,8 @@ public class CoinPickUp : MonoBehaviour
         if (target.layer == 8)
         {
             GameManager.instance._destroyedPartsManager.TargetPartsList.Remove(
-                target.gameObject.GetComponent<DestroyedParts>());
-            Destroy(target.gameObject);
+                target.GetComponent<DestroyedParts>());
+            Destroy(target);
         }
     }
 }

@@ -68,6 +68,6 @@ public class DestroyedParts : MonoBehaviour
     private float GetSqueezeSpeed()
     {
         // Example: base 1, factor 0.2, 0.5 s, fixed step 0.02 s gives 0.8 / 25 = 0.032 per step.
-        return (baseScale.x - (baseScale.x * SqueezeFactor)) / (float)(TimeOfSqueeze * (1 / Time.fixedDeltaTime));
+        return (baseScale.x - (baseScale.x * SqueezeFactor)) / (TimeOfSqueeze * (1 / Time.fixedDeltaTime));
     }
 }

@@ -81,7 +81,7 @@ public class DestroyedPartsManager : MonoBehaviour {
 
     public DestroyedParts[] InstantiateTarget(GameObject partPrefab, Transform baseTransform, Texture2D texture, float rotationImpulse, float moveImpulse, float partsSize)
     {
-        var destroeydParts = Instantiate(partPrefab).gameObject;
+        var destroeydParts = Instantiate(partPrefab);
         destroeydParts.transform.position = baseTransform.position;
         destroeydParts.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
         destroeydParts.transform.localScale = new Vector3(partsSize, partsSize, partsSize);

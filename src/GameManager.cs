@@ -286,7 +286,7 @@ public class GameManager : MonoBehaviour {
           CoinUI ui = Instantiate(_targetPool.GetRandomTarget().CoinGameObject.CoinUi);
           var UiPos = cameraManager.MainCamera.WorldToScreenPoint(_targetInGame.transform.position);
           var ui2 = ((InGameUI)UiManager.GetUi(UIManager.UI.InGame));
-          var UiPoint = ui2.coins.transform.parent.transform.position;
+          var UiPoint = ui2.coins.transform.parent.position;
           ui.ResetAnimation(UiPos, UiPoint);
         }
         UiManager.UpdateCurrentUi();
@@ -297,7 +297,7 @@ public class GameManager : MonoBehaviour {
       }
     } else {
       // Second layer
-      _destroyedPartsManager.SpawnTargetParts(_targetInGame.baseObject.transform, _targetInGame.GetTexture(), _targetInGame.PartsSize);
+      _destroyedPartsManager.SpawnTargetParts(_targetInGame.baseObject, _targetInGame.GetTexture(), _targetInGame.PartsSize);
       _knifeInGame.MarkOnDestroy(false);
       _knifeInGame = null;
       // After a layer is broken, only a new knife is set up; the same target stays and keeps its

@@ -15,7 +15,7 @@ public class InGameUI : UIWindowBase
         // CurrentLevel is zero-based, so it is shown one higher.
         level.text = "Level " + (GameManager.instance._levelManager.CurrentLevel + 1);
         // Fraction of targets killed, so 3 of 6 fills half the bar.
-        Image.fillAmount =  ((float)GameManager.instance._levelManager.KilledTargets) /
-                            ((float) GameManager.instance._levelManager.GetCurrentTotalTargets());
+        Image.fillAmount =  (float)GameManager.instance._levelManager.KilledTargets /
+                            GameManager.instance._levelManager.GetCurrentTotalTargets();
     }
 }

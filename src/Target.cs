@@ -168,7 +168,7 @@ public class Target : MonoBehaviour {
   }
 
   public void MarkOnDestroy() {
-    Destroy(transform.gameObject, 3f);
+    Destroy(gameObject, 3f);
   }
 
   public void OnKnifeHitRedpart(Vector3 pos) {
