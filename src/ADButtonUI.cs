@@ -4,13 +4,13 @@ using TMPro;
 
 public class ADButtonUi : MonoBehaviour {
 
-  private Button _buttonB;
+  private Button _button;
 
   private void OnEnable() {
-    _buttonB = GetComponent<Button>();
+    _button = GetComponent<Button>();
 
     if (GameManager.instance.isAdDisabled) {
-      _buttonB.gameObject.SetActive(false);
+      _button.gameObject.SetActive(false);
     }
   }
 }

@@ -8,9 +8,9 @@ public class AnimationExplosion : MonoBehaviour
         Destroy(gameObject);
     }
 
-    public void SetFollowing(Transform ftransform)
+    public void SetFollowing(Transform following)
     {
-        _following = ftransform;
+        _following = following;
     }
 
     private void Update()

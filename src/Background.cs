@@ -64,11 +64,11 @@ public class Background : MonoBehaviour {
     {
         // range bg
 
-        float testRange = (UP_BG_POS[index] + Mathf.Abs(DOWN_BG_POS[index])) / GameManager.instance._levelManager.GetCurrentTotalTargets();
+        float rangePerTarget = (UP_BG_POS[index] + Mathf.Abs(DOWN_BG_POS[index])) / GameManager.instance._levelManager.GetCurrentTotalTargets();
 
         Vector3 pos = backGroundIngame[index].transform.localPosition;
 
-        pos.y = UP_BG_POS[index] - testRange * GameManager.instance._levelManager.KilledTargets - testRange * GameManager.instance.cameraManager.OnGetCameraTranslationPercent();
+        pos.y = UP_BG_POS[index] - rangePerTarget * GameManager.instance._levelManager.KilledTargets - rangePerTarget * GameManager.instance.cameraManager.OnGetCameraTranslationPercent();
 
         backGroundIngame[index].transform.localPosition = pos;
     }

@@ -285,8 +285,8 @@ public class GameManager : MonoBehaviour {
           // The coin UI prefab comes from a random pool target, not from the target just broken.
           CoinUI ui = Instantiate(_targetPool.GetRandomTarget().CoinGameObject.CoinUi);
           var UiPos = cameraManager.MainCamera.WorldToScreenPoint(_targetInGame.transform.position);
-          var ui2 = ((InGameUI)UiManager.GetUi(UIManager.UI.InGame));
-          var UiPoint = ui2.coins.transform.parent.position;
+          var inGameUi = ((InGameUI)UiManager.GetUi(UIManager.UI.InGame));
+          var UiPoint = inGameUi.coins.transform.parent.position;
           ui.ResetAnimation(UiPos, UiPoint);
         }
         UiManager.UpdateCurrentUi();

@@ -149,7 +149,7 @@ public class Knife : MonoBehaviour
 
             if (pos.y < GameManager.instance.cameraManager.GetCurrentCameraTranslate()) // translating y from knife throw point
             {
-                pos.y += GetKnifeYTranslateSpeedSpeed();
+                pos.y += GetKnifeYTranslateSpeed();
             }
 
             if (pos.y >= GameManager.instance.cameraManager.GetCurrentCameraTranslate())
@@ -186,17 +186,17 @@ public class Knife : MonoBehaviour
         return TotalRotation * GameManager.instance.KnifeAnimBetweenTargetsSpeed; // player speed to smoth lerp rotation
     }
 
-    public float GetKnifeYTranslateSpeedSpeed()
+    public float GetKnifeYTranslateSpeed()
     {
         return GameManager.instance.cameraManager.CamHeight * GameManager.instance.KnifeAnimBetweenTargetsSpeed; // player speed to smoth lerp position y translate
     }
 
-    public void CheckCollision(string name, Vector3 pos)
+    public void CheckCollision(string tag, Vector3 pos)
     {
         if (!GameManager.instance.IsGameInProgress || !_isChechCollision)
             return;
 
-        switch (name)
+        switch (tag)
         {
             case "DeathTag":
                 GameManager.instance.OnKnifeHitVoid(pos);
@@ -215,7 +215,7 @@ public class Knife : MonoBehaviour
                 break;
         }
 
-        if (!name.Equals("Coin"))
+        if (!tag.Equals("Coin"))
         {
             _isChechCollision = false;
         }

@@ -129,9 +129,9 @@ public class Target : MonoBehaviour {
         var cRb = CoinInGame.GetComponent<Rigidbody2D>();
         cRb.bodyType = RigidbodyType2D.Dynamic;
         CoinInGame.transform.SetParent(GameManager.instance._destroyedPartsManager.PartsParent);
-        bool isSwapSize = UnityEngine.Random.Range(0, 2) == 0;
+        bool isLeft = UnityEngine.Random.Range(0, 2) == 0;
         // Up impulse 2 to 4 plus sideways 2 to 3 in a random direction.
-        cRb.AddForce(Vector2.up * UnityEngine.Random.Range(2f, 4f) + Vector2.left * UnityEngine.Random.Range(2f, 3f) * (isSwapSize ? 1 : -1), ForceMode2D.Impulse);
+        cRb.AddForce(Vector2.up * UnityEngine.Random.Range(2f, 4f) + Vector2.left * UnityEngine.Random.Range(2f, 3f) * (isLeft ? 1 : -1), ForceMode2D.Impulse);
         CoinInGame.MarkOnDestroy();
       }
     }
