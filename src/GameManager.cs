@@ -279,7 +279,7 @@ public class GameManager : MonoBehaviour {
         _knifeInGame.MarkOnDestroy(false);
         _knifeInGame = null;
         _perfectHitInARow = 0;
-        // 3. Spawn coins
+        // Spawn coins
         var coinsCount = UnityEngine.Random.Range(5, 10);
         for (int i = 0; i < coinsCount; i++) {
           // The coin UI prefab comes from a random pool target, not from the target just broken.

@@ -148,7 +148,7 @@ public class Target : MonoBehaviour {
   }
 
   public virtual bool OnHit() {
-    // 2. Release targets
+    // Release targets
     _needToReleaseTargets = true;
     return true; // if it is Double, then depends from thing
   }
